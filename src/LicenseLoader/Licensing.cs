@@ -129,5 +129,23 @@ namespace LicenseData
         public readonly bool AllowKeystrokeEncryption;
         public readonly bool AllowMultiTab;
         public readonly bool AllowQueueing;
+        public readonly bool AllowArrayVariable;
+        public readonly bool AllowNamedPipe;
+        public readonly bool AllowOPC;
+
+        public LicenseInfo(bool isLocked, bool isTrial, Automation.Common.Routines.CertificateTypes certificateType, Automation.Common.Routines.ProductTypes productType, Automation.Common.Routines.PlayerTypes playerType, int daysRemaining, String serialNumber, bool allowArrayVariable, bool isEnabled, bool allowNamedPipe, bool allowOPC)
+        {
+            IsLocked = isLocked;
+            IsTrial = isTrial;
+            CertificateType = certificateType;
+            ProductType = productType;
+            PlayerType = playerType;
+            DaysRemaining = daysRemaining;
+            SerialNumber = serialNumber;
+            AllowArrayVariable = allowArrayVariable;
+            IsEnabled = isEnabled;
+            AllowNamedPipe = allowNamedPipe;
+            AllowOPC = allowOPC;
+        }
     }
 }

@@ -9,7 +9,7 @@ namespace Licensing
     internal partial class Pkcs1Rsa : RSA {
       public override void ImportParameters(RSAParameters parameters) {
         modulus = new BigUnsigned(parameters.Modulus);
-        eM0hZGnis = new BigUnsigned(parameters.Exponent);
+        exponent = new BigUnsigned(parameters.Exponent);
         primeP = !ReferenceEquals(parameters.P, null) ? new BigUnsigned(parameters.P) : null;
         primeQ = !ReferenceEquals(parameters.Q, null) ? new BigUnsigned(parameters.Q) : null;
         exponentP = !ReferenceEquals(parameters.DP, null) ? new BigUnsigned(parameters.DP) : null;
@@ -21,7 +21,7 @@ namespace Licensing
       public override RSAParameters ExportParameters(bool includePrivateParameters) {
         var result = new RSAParameters();
         result.Modulus = modulus.eDLIul7Fp();
-        result.Exponent = eM0hZGnis.eDLIul7Fp();
+        result.Exponent = exponent.eDLIul7Fp();
         if(includePrivateParameters) {
           result.P = primeP.eDLIul7Fp();
           result.Q = primeQ.eDLIul7Fp();
@@ -34,7 +34,7 @@ namespace Licensing
       }
 
       public byte[] RawPublicEncrypt(byte[] data) { // standard RSA encryption
-        if(data.Length != erfoMATEX)
+        if(data.Length != keySizeBytes)
           throw new ArgumentException(ProcessMemoryAccess.StringResources.DecodePayloadText(35420));
 
         if(ReferenceEquals(modulus, null))
@@ -43,14 +43,14 @@ namespace Licensing
         var value = new BigUnsigned(data);
         if(value >= modulus) throw new ArgumentException(ProcessMemoryAccess.StringResources.DecodePayloadText(35518));
 
-        value = value.eOiZLTrvW(eM0hZGnis, modulus);
+        value = value.eOiZLTrvW(exponent, modulus);
         byte[] bytes = value.eDLIul7Fp();
 
-        return PadToLength(bytes, erfoMATEX);
+        return PadToLength(bytes, keySizeBytes);
       }
 
       public byte[] RawPrivateDecrypt(byte[] data) { // standard RSA decryption
-        if(data.Length != erfoMATEX)
+        if(data.Length != keySizeBytes)
           throw new ArgumentException(ProcessMemoryAccess.StringResources.DecodePayloadText(35564));
 
         if(ReferenceEquals(privateExponent, null))
@@ -62,7 +62,7 @@ namespace Licensing
         value = value.eOiZLTrvW(privateExponent, modulus);
         byte[] bytes = value.eDLIul7Fp();
 
-        return PadToLength(bytes, erfoMATEX);
+        return PadToLength(bytes, keySizeBytes);
       }
 
       public bool VerifyPrimeFactors() {
@@ -73,7 +73,7 @@ namespace Licensing
         var pMinusOne = primeP - 1;
         var qMinusOne = primeQ - 1;
         var phi = pMinusOne * qMinusOne;
-        var inverse = eM0hZGnis.e9isKNQDB(phi);
+        var inverse = exponent.e9isKNQDB(phi);
         if(inverse != 1) return false;
 
         return true;
@@ -82,9 +82,9 @@ namespace Licensing
       public byte[] EncryptPkcs1(byte[] data, bool useOaep) {
         if(useOaep) throw new ArgumentException(ProcessMemoryAccess.StringResources.DecodePayloadText(35724));
         int dataLength = data.Length;
-        int paddingLength = erfoMATEX - 3 - dataLength;
+        int paddingLength = keySizeBytes - 3 - dataLength;
         if(paddingLength < 8) throw new ArgumentException(ProcessMemoryAccess.StringResources.DecodePayloadText(35794));
-        byte[] block = new byte[erfoMATEX];
+        byte[] block = new byte[keySizeBytes];
         block[0] = 0x00;
         block[1] = 0x02;
         var padding = new byte[paddingLength];
@@ -139,23 +139,23 @@ namespace Licensing
         int paddingLength = 0;
         switch(kind) {
         case HashKind.None:
-          paddingLength = erfoMATEX - 3 - digestLength;
+          paddingLength = keySizeBytes - 3 - digestLength;
           break;
         case HashKind.MD2:
         case HashKind.MD4:
         case HashKind.MD5:
           if(digestLength != 16) throw new ArgumentException(ProcessMemoryAccess.StringResources.DecodePayloadText(36058));
-          paddingLength = erfoMATEX - 3 - 34;
+          paddingLength = keySizeBytes - 3 - 34;
           break;
         case HashKind.SHA1:
           if(digestLength != 20) throw new ArgumentException(ProcessMemoryAccess.StringResources.DecodePayloadText(36126));
-          paddingLength = erfoMATEX - 3 - 35;
+          paddingLength = keySizeBytes - 3 - 35;
           break;
         }
 
         if(paddingLength < 8) throw new ArgumentException(ProcessMemoryAccess.StringResources.DecodePayloadText(36196));
 
-        byte[] block = new byte[erfoMATEX];
+        byte[] block = new byte[keySizeBytes];
         block[0] = 0; // first byte must be zero
         block[1] = 1; // second byte is one
 
@@ -191,7 +191,7 @@ namespace Licensing
       // public key decrypt
       public bool VerifyDigestBlock(byte[] digest, byte[] signature, HashKind kind) {
         int signatureLength = signature.Length;
-        if(signatureLength != erfoMATEX) return false;
+        if(signatureLength != keySizeBytes) return false;
 
         byte[] block = RawPublicEncrypt(signature);
 
@@ -261,7 +261,7 @@ namespace Licensing
 
       public override int KeySize{
         get{
-          return erfoMATEX << 3;
+          return keySizeBytes << 3;
         }
         set{
           throw new ArgumentException();
@@ -269,7 +269,7 @@ namespace Licensing
       }
 
       protected override void Dispose(bool disposing) {
-        modulus = eM0hZGnis = primeP = primeQ = exponentP = exponentQ = crtCoefficient = privateExponent = null;
+        modulus = exponent = primeP = primeQ = exponentP = exponentQ = crtCoefficient = privateExponent = null;
       }
 
       // private functions

@@ -50,6 +50,9 @@ namespace Automation.Common
         /// The "&amp;&amp;" is stored literally, as written here.
         /// </summary>
         public const string MSG_OS_RESTRICTION="The Premier, Server && Enterprise versions from Examplesoft have features that are certified and work best with all the editions of Windows OS. The Standard version is compatible to work only with specific editions of Windows OS.";
+        public const string MSG_INVALID_SECTION = "Invalid section";
+        public const string MSG_INVALID_KEY = "Invalid key";
+        public const string MSG_CONFIG_FILE_DOES_NOT_EXIST = "The configuration file does not exist";
 
 
 

@@ -1,71 +1,73 @@
 using System;
+using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Serialization;
-using System.Collections.Generic;
-using System.Xml.Schema;
 
 namespace Automation.Common
 {
     /// <summary>
-    /// Only string keys and values are serialized, since the base class is fixed to
-    /// Dictionary&lt;String, String&gt; whatever TKey and TValue are.
+    /// Writes each entry as &lt;item&gt;&lt;key/&gt;&lt;value/&gt;&lt;/item&gt;, so XmlSerializer
+    /// can handle a Dictionary that it cannot serialize directly.
     /// </summary>
     [XmlRoot("dictionary")]
-    public class SerializableDictionary<TKey, TValue> : Dictionary<String, String>, IXmlSerializable
+    public class SerializableDictionary<TKey, TValue> : Dictionary<TKey, TValue>, IXmlSerializable
     {
-        public XmlSchema GetSchema()
+        #region IXmlSerializable Members
+        public System.Xml.Schema.XmlSchema GetSchema()
         {
             return null;
         }
 
-        /// <summary>
-        /// Expects &lt;item&gt;&lt;key&gt;…&lt;/key&gt;&lt;value&gt;…&lt;/value&gt;&lt;/item&gt;
-        /// elements. A self-closing root yields no entries, and a duplicate key throws from Add.
-        /// </summary>
-        public void ReadXml(XmlReader reader)
+        public void ReadXml(System.Xml.XmlReader reader)
         {
-            XmlSerializer keySerializer = new XmlSerializer(typeof(String)); ;
-            XmlSerializer valueSerializer = new XmlSerializer(typeof(String));
-            bool wasEmpty = reader.IsEmptyElement;
+            XmlSerializer keySerializer = new XmlSerializer(typeof(TKey));
+            XmlSerializer valueSerializer = new XmlSerializer(typeof(TValue));
 
-            // The start element must be consumed even when it is empty, otherwise the caller's
-            // reader is left on this element.
+            // An empty element has no end tag, so after reading past it the method must return
+            // without calling ReadEndElement.
+            bool wasEmpty = reader.IsEmptyElement;
             reader.Read();
 
             if (wasEmpty)
                 return;
 
-            while (reader.NodeType != XmlNodeType.EndElement)
+            // A failure partway through stops reading silently; entries already added are kept.
+            try
             {
-                reader.ReadStartElement("item");
+                while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
+                {
+                    reader.ReadStartElement("item");
 
-                reader.ReadStartElement("key");
-                String key = (String)keySerializer.Deserialize(reader);
-                reader.ReadEndElement();
+                    reader.ReadStartElement("key");
+                    TKey key = (TKey)keySerializer.Deserialize(reader);
+                    reader.ReadEndElement();
 
-                reader.ReadStartElement("value");
-                String value = (String)valueSerializer.Deserialize(reader);
-                reader.ReadEndElement();
+                    reader.ReadStartElement("value");
+                    TValue value = (TValue)valueSerializer.Deserialize(reader);
+                    reader.ReadEndElement();
 
-                this.Add(key, value);
+                    // A duplicate key throws ArgumentException, which ends the loop through the
+                    // catch.
+                    this.Add(key, value);
 
-                reader.ReadEndElement();
-                // Skips whitespace so that the loop condition sees the next item or the closing
-                // tag.
-                reader.MoveToContent();
+                    reader.ReadEndElement();
+                    reader.MoveToContent();
+                }
             }
+            catch (Exception)
+            {
+            }
+
             reader.ReadEndElement();
         }
 
-        /// <summary>
-        /// Writes no wrapper element. The serializer writes the root itself.
-        /// </summary>
-        public void WriteXml(XmlWriter writer)
+        public void WriteXml(System.Xml.XmlWriter writer)
         {
-            XmlSerializer keySerializer = new XmlSerializer(typeof(String));
-            XmlSerializer valueSerializer = new XmlSerializer(typeof(String));
+            XmlSerializer keySerializer = new XmlSerializer(typeof(TKey));
+            XmlSerializer valueSerializer = new XmlSerializer(typeof(TValue));
 
-            foreach (String key in this.Keys)
+            // Entries are written in dictionary enumeration order; ReadXml accepts any order.
+            foreach (TKey key in this.Keys)
             {
                 writer.WriteStartElement("item");
 
@@ -74,12 +76,13 @@ namespace Automation.Common
                 writer.WriteEndElement();
 
                 writer.WriteStartElement("value");
-                String value = this[key];
+                TValue value = this[key];
                 valueSerializer.Serialize(writer, value);
                 writer.WriteEndElement();
 
                 writer.WriteEndElement();
             }
         }
+        #endregion
     }
 }

@@ -174,7 +174,7 @@ namespace Automation.Common.Player
             try
             {
                 // Create the state object.
-                ClientStateObject state = new ClientStateObject();
+                StateObject state = new StateObject();
                 state.workSocket = client;
 
                 // Begin receiving the data from the remote device.
@@ -196,7 +196,7 @@ namespace Automation.Common.Player
                 {
                     // Retrieve the state object and the client socket 
                     // from the asynchronous state object.
-                    ClientStateObject state = (ClientStateObject)ar.AsyncState;
+                    StateObject state = (StateObject)ar.AsyncState;
                     Socket client = state.workSocket;
 
                     // Read data from the remote device.

@@ -1,0 +1,6 @@
+namespace Automation.Common.Communication
+{
+    public delegate void OnMessageReceivedHandler(Message message);
+
+    public delegate void OnClientConnectedHandler();
+}

@@ -1,0 +1,7 @@
+namespace Automation.Common.Security
+{
+    public enum AASecurityType
+    {
+        AAIntelliLock
+    }
+}
