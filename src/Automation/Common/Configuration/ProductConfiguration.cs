@@ -109,9 +109,9 @@ namespace Automation.Common.Configuration
         }
 
         /// <summary>
-        /// Accepts names that start with a letter and hold only letters and digits. A section may
-        /// also contain backslashes, for example "ui\\grid". A null, empty or blank name is
-        /// rejected.
+        /// Accepts names that start with a letter and hold only letters, digits and underscores,
+        /// all valid in XML names. A section may also contain backslashes, for example
+        /// "ui\\grid". A null, empty or blank name is rejected.
         /// </summary>
         private static bool IsValid(string name, bool allowSpecialChars)
         {
@@ -129,7 +129,7 @@ namespace Automation.Common.Configuration
 
             foreach (char c in name)
             {
-                if (!Char.IsLetterOrDigit(c))
+                if (!Char.IsLetterOrDigit(c) && c != '_')
                 {
                     if (allowSpecialChars && c.Equals(PathSeparator))
                         continue;

@@ -219,11 +219,10 @@ namespace Automation.Common.SystemLog
                 else
                 {
                     fsSyslog = File.OpenWrite(strFilelogPath);                   
-                    // Steps back over the tail so the new entry overwrites it and the tail is
-                    // written again after it. This relies on the file ending with exactly these
-                    // bytes. Any other trailing bytes, such as a newline, would be partly
-                    // overwritten and corrupt the structure.
-                    fsSyslog.Seek(-arrayEnd.Length, System.IO.SeekOrigin.End);
+                    // Steps back over the root's closing tag, so the new row follows the last
+                    // one and the tail is written again after it. This relies on the file ending
+                    // with exactly that tag.
+                    fsSyslog.Seek(-System.Text.Encoding.UTF8.GetByteCount("</NewDataSet>"), System.IO.SeekOrigin.End);
                 }
 
 
@@ -257,7 +256,7 @@ namespace Automation.Common.SystemLog
 
                 // Enum member names are used directly as element names. Renaming a LogEntires
                 // member changes the file format and breaks reading older logs.
-                strSyslog = string.Format("<{0}>{1}</{0}>", ((LogEntires)LogEntires.TYP).ToString(), sysLogMain.ToString());
+                strSyslog = string.Format("<Table><{0}>{1}</{0}>", ((LogEntires)LogEntires.TYP).ToString(), sysLogMain.ToString());
                 // The ID element is written only for a nonzero sub category. Entries without it
                 // show an empty value once read into a DataTable, which CheckRows relies on.
                 if (sysLogSub != 0) strSyslog += string.Format("<{0}>{1}</{0}>", ((LogEntires)LogEntires.ID).ToString(), sysLogSub.ToString());
@@ -350,7 +349,7 @@ namespace Automation.Common.SystemLog
             string[] strDateArr;
 
             // logDate must be month/day/year. For example, "03/15/2024" gives 2024-03-15, and
-            // SortingDate is written as "20240315". SetDateTime formats with InvariantCulture, so
+            // any other form throws. SetDateTime formats with InvariantCulture, so
             // '/' in DateFormatC stays a literal slash whatever the user's locale.
             strDateArr = logDate.Split('/');
 
@@ -361,13 +360,11 @@ namespace Automation.Common.SystemLog
             strXMLNodes = string.Format("<{0}>{1}</{0}>" +
                                         "<{2}>{3}</{2}>" +
                                         "<{4}>{5}</{4}>" +
-                                        "<{6}>{7}</{6}>" +
-                                        "<{8}>{9}</{8}>",
+                                        "<{6}>{7}</{6}>",
                                         ((LogEntires)LogEntires.NAM).ToString(), fileName,
                                         ((LogEntires)LogEntires.RPATH).ToString(), fileRelPath,
                                         ((LogEntires)LogEntires.DT).ToString(), logDate,
-                                        ((LogEntires)LogEntires.TIM).ToString(), logTime,
-                                        "SortingDate", dtLogDate.ToString("yyyyMMdd"));
+                                        ((LogEntires)LogEntires.TIM).ToString(), logTime);
             return strXMLNodes;
         }
 
@@ -821,21 +818,21 @@ namespace Automation.Common.SystemLog
 
             try
             {
-                // Schedule and Trigger are filtered by matching the SLG_MN column against each of
+                // Schedule and Trigger are filtered by matching the ID column against each of
                 // their sub category values, instead of through GetLogCatFromType.
                 if (sysLogType == (int)SystemLogType.Schedule)
                 {
-                    strPath = "SLG_MN='" + Convert.ToInt32(SysLogSubCat.SchCreate).ToString() +
-                              "' OR SLG_MN='" + Convert.ToInt32(SysLogSubCat.SchModify).ToString() +
-                              "' OR SLG_MN='" + Convert.ToInt32(SysLogSubCat.SchDelete).ToString() + "'";
+                    strPath = "ID='" + Convert.ToInt32(SysLogSubCat.SchCreate).ToString() +
+                              "' OR ID='" + Convert.ToInt32(SysLogSubCat.SchModify).ToString() +
+                              "' OR ID='" + Convert.ToInt32(SysLogSubCat.SchDelete).ToString() + "'";
                 }
                 else if (sysLogType == (int)SystemLogType.Trigger)
                 {
-                    strPath = "SLG_MN='" + Convert.ToInt32(SysLogSubCat.TriCreate).ToString() +
-                              "' OR SLG_MN='" + Convert.ToInt32(SysLogSubCat.TriModify).ToString() +
-                              "' OR SLG_MN='" + Convert.ToInt32(SysLogSubCat.TriDelete).ToString() +
-                              "' OR SLG_MN='" + Convert.ToInt32(SysLogSubCat.TriEnable).ToString() +
-                              "' OR SLG_MN='" + Convert.ToInt32(SysLogSubCat.TriDisable).ToString() + "'";
+                    strPath = "ID='" + Convert.ToInt32(SysLogSubCat.TriCreate).ToString() +
+                              "' OR ID='" + Convert.ToInt32(SysLogSubCat.TriModify).ToString() +
+                              "' OR ID='" + Convert.ToInt32(SysLogSubCat.TriDelete).ToString() +
+                              "' OR ID='" + Convert.ToInt32(SysLogSubCat.TriEnable).ToString() +
+                              "' OR ID='" + Convert.ToInt32(SysLogSubCat.TriDisable).ToString() + "'";
                 }
                 else
                 {
@@ -843,11 +840,11 @@ namespace Automation.Common.SystemLog
 
                     // Values are quoted because a log read without a schema has string columns.
                     // Comparing against an unquoted number would compare a string with an integer.
-                    if (MainCat != 0) strPath = "SLG_MC='" + MainCat.ToString() + "'";
+                    if (MainCat != 0) strPath = "TYP='" + MainCat.ToString() + "'";
                     if (SubCat != 0)
                     {
-                        if (strPath != string.Empty) strPath += " AND SLG_SC='" + SubCat.ToString() + "'";
-                        else strPath += "SLG_SC='" + SubCat.ToString() + "'";
+                        if (strPath != string.Empty) strPath += " AND ID='" + SubCat.ToString() + "'";
+                        else strPath += "ID='" + SubCat.ToString() + "'";
                     }
                 }
 
@@ -991,8 +988,8 @@ namespace Automation.Common.SystemLog
                 int rows2Del = deleteRow.Length;
 
                 FileStream fsrsytemLog = new FileStream(SystemLogPath, FileMode.Open);
-                // Read with an inferred schema. The entries are expected in the second table of
-                // the result, as Tables[1] below assumes.
+                // Read with an inferred schema. The entries are read into the table named
+                // "Table", as in GetLogRows.
                 dsSystemLog.ReadXml(fsrsytemLog, XmlReadMode.InferSchema);
                 fsrsytemLog.Flush();
                 fsrsytemLog.Close();
@@ -1010,22 +1007,22 @@ namespace Automation.Common.SystemLog
                     // Rows are matched by value, so rows copied from GenerateLog results can still
                     // be found. Each passed row removes at most one entry: the first match. Two
                     // identical log entries with one selected row lose only one.
-                    for (int Row = 0; Row < dsSystemLog.Tables[1].Rows.Count; Row++)
+                    for (int Row = 0; Row < dsSystemLog.Tables["Table"].Rows.Count; Row++)
                     {
-                        if (CheckRows(dsSystemLog.Tables[1].Rows[Row], deleteRow[dataRow]))
+                        if (CheckRows(dsSystemLog.Tables["Table"].Rows[Row], deleteRow[dataRow]))
                         {
                             // Delete only marks the row until AcceptChanges, so the count does not
                             // change within this loop. On a later pass, reading a marked row
                             // throws inside CheckRows, which returns false, so two identical
                             // selected rows remove two different entries.
-                            dsSystemLog.Tables[1].Rows[Row].Delete();
+                            dsSystemLog.Tables["Table"].Rows[Row].Delete();
                             break;
                         }
                     }
                 }
 
                 // Removes the marked rows before writing.
-                dsSystemLog.Tables[1].AcceptChanges();
+                dsSystemLog.Tables["Table"].AcceptChanges();
                 dsSystemLog.GetChanges();
                 // Written without a schema after the declaration written above, so the file keeps
                 // the same plain layout that WriteToSystemLog appends to.
