@@ -109,9 +109,10 @@ namespace Automation.Common.Configuration
         }
 
         /// <summary>
-        /// Accepts names that start with a letter and hold only letters, digits and underscores,
-        /// all valid in XML names. A section may also contain backslashes, for example
-        /// "ui\\grid". A null, empty or blank name is rejected.
+        /// Accepts names that start with a letter and hold only letters, digits and underscores
+        /// (all valid in XML names). A section may
+        /// also contain backslashes, for example "ui\\grid". A null, empty or blank name is
+        /// rejected.
         /// </summary>
         private static bool IsValid(string name, bool allowSpecialChars)
         {
