@@ -46,6 +46,13 @@ namespace Automation.Common.Tests
             rows = log.GenerateLog((int)SystemLogType.All, DateTime.MinValue, DateTime.MaxValue);
             Assert.Equal("second.aswf", Assert.Single(rows)["NAM"]);
             Assert.EndsWith("</NewDataSet>", File.ReadAllText(log.SystemLogPath));
+
+            // The last entry goes too; the log keeps the closing tag that the append steps back
+            // over, and deleting from the empty log leaves it as it is.
+            Assert.True(log.DeleteRows(rows));
+            Assert.EndsWith("<NewDataSet></NewDataSet>", File.ReadAllText(log.SystemLogPath));
+            Assert.False(log.DeleteRows(rows));
+            Assert.EndsWith("<NewDataSet></NewDataSet>", File.ReadAllText(log.SystemLogPath));
         }
 
         [Fact]

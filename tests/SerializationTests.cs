@@ -31,6 +31,9 @@ namespace Automation.Common.Tests
             var read = (SerializableDictionary<int, string>)serializer.Deserialize(new StringReader(writer.ToString()));
 
             Assert.Equal(dictionary, read);
+
+            string duplicateKey = writer.ToString().Replace("<int>2</int>", "<int>1</int>");
+            Assert.Throws<System.InvalidOperationException>(() => serializer.Deserialize(new StringReader(duplicateKey)));
         }
     }
 }

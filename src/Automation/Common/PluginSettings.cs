@@ -185,8 +185,12 @@ namespace Automation.Common
                 if (string.IsNullOrEmpty(fltName))
                     return String.Empty;
 
-                // The command value is treated as a path. For example, "C:\Program Files\Internet
-                // Explorer\iexplore.exe" gives "C:\Program Files\Internet Explorer".
+                // A quoted executable path is taken without its quotes and the arguments after
+                // it. For example, "C:\Program Files\Internet Explorer\iexplore.exe" %1 gives
+                // "C:\Program Files\Internet Explorer".
+                if (fltName.StartsWith("\""))
+                    fltName = fltName.Substring(1, fltName.IndexOf('"', 1) - 1);
+
                 return ResolvePath(fltName);
             }
         }
@@ -451,9 +455,8 @@ namespace Automation.Common
                     foreach (PropertyData DataPiece in HotFixOBJ.Properties)
                     {
                         // Matches if any property of a returned object equals the ID
-                        // case-insensitively. A null property value throws, and the catch turns
-                        // that into false.
-                        if (DataPiece.Value.ToString().ToLower().Equals(HotFixID.ToLower()))
+                        // case-insensitively. A null property value is passed over.
+                        if (DataPiece.Value != null && DataPiece.Value.ToString().ToLower().Equals(HotFixID.ToLower()))
                         {
                             return true;
                         }
@@ -530,8 +533,8 @@ namespace Automation.Common
         }
 
         /// <summary>
-        /// Returns true when the machine-level COR_PROFILER does not contain this GUID. An unset
-        /// variable makes Contains throw, and that is not caught here.
+        /// Returns true when the machine-level COR_PROFILER does not contain this GUID, as when it
+        /// is unset.
         /// </summary>
         private bool IsCorFlagInstalled()
         {
@@ -541,7 +544,7 @@ namespace Automation.Common
 
             string corEnv = Environment.GetEnvironmentVariable(corFlag, EnvironmentVariableTarget.Machine);
 
-            if (corEnv.Contains("{7C71DB4F-8A57-4b18-805A-AF20E2DA2CF6}"))
+            if (corEnv != null && corEnv.Contains("{7C71DB4F-8A57-4b18-805A-AF20E2DA2CF6}"))
             {
                 ret = false;
             }
@@ -565,9 +568,9 @@ namespace Automation.Common
                 try
                 {
                     RegistryKey regKeyValue = Registry.LocalMachine.OpenSubKey(regKey);
-                    // The attribute name is opened as a key path directly under HKLM. Both keys
-                    // must open for a true result.
-                    RegistryKey attributeValue = Registry.LocalMachine.OpenSubKey(attributeName);
+                    // The attribute is a value of the Post Platform key. Both the key and the value
+                    // must exist for a true result.
+                    object attributeValue = regKeyValue?.GetValue(attributeName);
 
                     if (regKeyValue != null && attributeValue != null)
                     {
@@ -589,7 +592,6 @@ namespace Automation.Common
         private bool IsFlashMmConfigExists(string arguments, out string outPutMessage)
         {
             outPutMessage = string.Empty;
-            Directory.SetCurrentDirectory(CurrentModulePath);
 
             var psi = new ProcessStartInfo("cmd.exe");
 
@@ -602,6 +604,9 @@ namespace Automation.Common
 
             try
             {
+                // An unreadable browser folder is an empty path, which throws here and is
+                // reported below.
+                Directory.SetCurrentDirectory(CurrentModulePath);
                 using (Process p = Process.Start(psi))
                 {
                     // Reading stdout to the end first keeps the child from blocking on a full
@@ -612,6 +617,7 @@ namespace Automation.Common
                         Console.Write(result);
                     }
 
+                    p.WaitForExit();
                     if (p.ExitCode == 0)
                         return true;
                     else

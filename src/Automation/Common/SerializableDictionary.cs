@@ -31,31 +31,24 @@ namespace Automation.Common
             if (wasEmpty)
                 return;
 
-            // A failure partway through stops reading silently; entries already added are kept.
-            try
+            // A malformed entry or a duplicate key (ArgumentException from Add) throws to the
+            // caller, rather than leaving a partial dictionary.
+            while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
             {
-                while (reader.NodeType != System.Xml.XmlNodeType.EndElement)
-                {
-                    reader.ReadStartElement("item");
+                reader.ReadStartElement("item");
 
-                    reader.ReadStartElement("key");
-                    TKey key = (TKey)keySerializer.Deserialize(reader);
-                    reader.ReadEndElement();
+                reader.ReadStartElement("key");
+                TKey key = (TKey)keySerializer.Deserialize(reader);
+                reader.ReadEndElement();
 
-                    reader.ReadStartElement("value");
-                    TValue value = (TValue)valueSerializer.Deserialize(reader);
-                    reader.ReadEndElement();
+                reader.ReadStartElement("value");
+                TValue value = (TValue)valueSerializer.Deserialize(reader);
+                reader.ReadEndElement();
 
-                    // A duplicate key throws ArgumentException, which ends the loop through the
-                    // catch.
-                    this.Add(key, value);
+                this.Add(key, value);
 
-                    reader.ReadEndElement();
-                    reader.MoveToContent();
-                }
-            }
-            catch (Exception)
-            {
+                reader.ReadEndElement();
+                reader.MoveToContent();
             }
 
             reader.ReadEndElement();

@@ -201,6 +201,12 @@ namespace Automation.Common.SystemLog
                 FileStream fsSyslog;
                 byte[] arrayDataSyslog = null;
 
+                //write row
+                byte[] arrayDataTableSyslog = GetLogEntryBytes();
+                // GetLogEntryBytes returns null on any failure, such as a date it cannot split.
+                // The entry is then dropped before the file is opened or created.
+                if (arrayDataTableSyslog == null) return;
+
                 string strFilelogPath = SystemLogPath;
                 // Closing tail of the document. Every append writes it again, so the file is a
                 // complete XML document between writes.
@@ -225,11 +231,6 @@ namespace Automation.Common.SystemLog
                     fsSyslog.Seek(-System.Text.Encoding.UTF8.GetByteCount("</NewDataSet>"), System.IO.SeekOrigin.End);
                 }
 
-
-                //write row
-                byte[] arrayDataTableSyslog = GetLogEntryBytes();
-                // GetLogEntryBytes returns null on any failure, such as a date it cannot split.
-                // Write then throws, the outer catch swallows it, and the entry is silently lost.
                 fsSyslog.Write(arrayDataTableSyslog, 0, arrayDataTableSyslog.Length);
 
                 fsSyslog.Write(arrayEnd, 0, arrayEnd.Length);
@@ -263,6 +264,9 @@ namespace Automation.Common.SystemLog
 
                 #region Modify For Security Vulnerability
                 //For string fileName
+                if (fileName.Contains(ampersandC))
+                    fileName = fileName.Replace(ampersandC, ampersandEntityC);
+
                 if (fileName.Contains(apostropheC))
                     fileName = fileName.Replace(apostropheC, apostropheEntityC);
 
@@ -277,10 +281,10 @@ namespace Automation.Common.SystemLog
                 if (fileName.Contains(greaterThanC))
                     fileName = fileName.Replace(greaterThanC, greaterThanEntityC);
 
-                if (fileName.Contains(ampersandC))
-                    fileName = fileName.Replace(ampersandC, ampersandEntityC);
-
                 //For string strRelPath
+                if (fileRelPath.Contains(ampersandC))
+                    fileRelPath = fileRelPath.Replace(ampersandC, ampersandEntityC);
+
                 if (fileRelPath.Contains(apostropheC))
                     fileRelPath = fileRelPath.Replace(apostropheC, apostropheEntityC);
 
@@ -292,9 +296,6 @@ namespace Automation.Common.SystemLog
 
                 if (fileRelPath.Contains(greaterThanC))
                     fileRelPath = fileRelPath.Replace(greaterThanC, greaterThanEntityC);
-
-                if (fileRelPath.Contains(ampersandC))
-                    fileRelPath = fileRelPath.Replace(ampersandC, ampersandEntityC);
                 #endregion
 
                 // GetCommonNodes throws if logDate is not three '/'-separated parts. The catch
@@ -310,6 +311,9 @@ namespace Automation.Common.SystemLog
                 {
                     // Description is rewritten in place like the file fields, so a second write
                     // with the same unchanged instance works on the already rewritten text.
+                    if (description.Contains(ampersandC))
+                        description = description.Replace(ampersandC, ampersandEntityC);
+
                     if (description.Contains(apostropheC))
                         description = description.Replace(apostropheC, apostropheEntityC);
 
@@ -321,9 +325,6 @@ namespace Automation.Common.SystemLog
 
                     if (description.Contains(greaterThanC))
                         description = description.Replace(greaterThanC, greaterThanEntityC);
-
-                    if (description.Contains(ampersandC))
-                        description = description.Replace(ampersandC, ampersandEntityC);
                 }
 
                 // DESC is always written. A null description produces an empty element.
@@ -819,20 +820,21 @@ namespace Automation.Common.SystemLog
             try
             {
                 // Schedule and Trigger are filtered by matching the ID column against each of
-                // their sub category values, instead of through GetLogCatFromType.
+                // their sub category values, instead of through GetLogCatFromType. The
+                // alternatives are bracketed so that the date range below applies to all of them.
                 if (sysLogType == (int)SystemLogType.Schedule)
                 {
-                    strPath = "ID='" + Convert.ToInt32(SysLogSubCat.SchCreate).ToString() +
+                    strPath = "(ID='" + Convert.ToInt32(SysLogSubCat.SchCreate).ToString() +
                               "' OR ID='" + Convert.ToInt32(SysLogSubCat.SchModify).ToString() +
-                              "' OR ID='" + Convert.ToInt32(SysLogSubCat.SchDelete).ToString() + "'";
+                              "' OR ID='" + Convert.ToInt32(SysLogSubCat.SchDelete).ToString() + "')";
                 }
                 else if (sysLogType == (int)SystemLogType.Trigger)
                 {
-                    strPath = "ID='" + Convert.ToInt32(SysLogSubCat.TriCreate).ToString() +
+                    strPath = "(ID='" + Convert.ToInt32(SysLogSubCat.TriCreate).ToString() +
                               "' OR ID='" + Convert.ToInt32(SysLogSubCat.TriModify).ToString() +
                               "' OR ID='" + Convert.ToInt32(SysLogSubCat.TriDelete).ToString() +
                               "' OR ID='" + Convert.ToInt32(SysLogSubCat.TriEnable).ToString() +
-                              "' OR ID='" + Convert.ToInt32(SysLogSubCat.TriDisable).ToString() + "'";
+                              "' OR ID='" + Convert.ToInt32(SysLogSubCat.TriDisable).ToString() + "')";
                 }
                 else
                 {
@@ -886,9 +888,15 @@ namespace Automation.Common.SystemLog
 
                 // The whole file is read on every query.
                 FileStream fsrsytemLog = new FileStream(SystemLogPath, FileMode.Open);
-                dsSystemLog.ReadXml(fsrsytemLog);
-                fsrsytemLog.Flush();
-                fsrsytemLog.Close();
+                try
+                {
+                    dsSystemLog.ReadXml(fsrsytemLog);
+                    fsrsytemLog.Flush();
+                }
+                finally
+                {
+                    fsrsytemLog.Close();
+                }
 
                 // Entries are read into the table named "Table". If the file has no entries, this
                 // is null, the next line throws, and the method returns null.
@@ -988,19 +996,17 @@ namespace Automation.Common.SystemLog
                 int rows2Del = deleteRow.Length;
 
                 FileStream fsrsytemLog = new FileStream(SystemLogPath, FileMode.Open);
-                // Read with an inferred schema. The entries are read into the table named
-                // "Table", as in GetLogRows.
-                dsSystemLog.ReadXml(fsrsytemLog, XmlReadMode.InferSchema);
-                fsrsytemLog.Flush();
-                fsrsytemLog.Close();
-
-                // The file is deleted before matching starts. If anything fails after this point,
-                // the catch returns false and the rows read above are not written back.
-                File.Delete(SystemLogPath);
-
-                fsrsytemLog = File.Create(SystemLogPath);
-
-                fsrsytemLog.Write(arrayDataSyslog, 0, arrayDataSyslog.Length);
+                try
+                {
+                    // Read with an inferred schema. The entries are read into the table named
+                    // "Table", as in GetLogRows.
+                    dsSystemLog.ReadXml(fsrsytemLog, XmlReadMode.InferSchema);
+                    fsrsytemLog.Flush();
+                }
+                finally
+                {
+                    fsrsytemLog.Close();
+                }
 
                 for (int dataRow = 0; dataRow < deleteRow.Length; dataRow++)
                 {
@@ -1024,11 +1030,33 @@ namespace Automation.Common.SystemLog
                 // Removes the marked rows before writing.
                 dsSystemLog.Tables["Table"].AcceptChanges();
                 dsSystemLog.GetChanges();
-                // Written without a schema after the declaration written above, so the file keeps
-                // the same plain layout that WriteToSystemLog appends to.
-                dsSystemLog.WriteXml(fsrsytemLog, XmlWriteMode.IgnoreSchema);
-                fsrsytemLog.Flush();
-                fsrsytemLog.Close();
+
+                // The file is replaced only once the rows are matched. If anything fails before
+                // this point, the catch returns false and the file is left as it was.
+                File.Delete(SystemLogPath);
+
+                fsrsytemLog = File.Create(SystemLogPath);
+                try
+                {
+                    fsrsytemLog.Write(arrayDataSyslog, 0, arrayDataSyslog.Length);
+
+                    // Written without a schema after the declaration written above, so the file
+                    // keeps the same plain layout that WriteToSystemLog appends to. With no entry
+                    // left, DataSet writes the root as "<NewDataSet />", which the append cannot
+                    // step back into, so the root is then written with its closing tag.
+                    if (dsSystemLog.Tables["Table"].Rows.Count > 0)
+                        dsSystemLog.WriteXml(fsrsytemLog, XmlWriteMode.IgnoreSchema);
+                    else
+                    {
+                        arrayDataSyslog = System.Text.Encoding.UTF8.GetBytes("<NewDataSet></NewDataSet>");
+                        fsrsytemLog.Write(arrayDataSyslog, 0, arrayDataSyslog.Length);
+                    }
+                    fsrsytemLog.Flush();
+                }
+                finally
+                {
+                    fsrsytemLog.Close();
+                }
                 return true;
             }
             catch (Exception)
