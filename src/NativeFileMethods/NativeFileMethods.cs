@@ -16,6 +16,9 @@ namespace NativeFileMethods
         internal static extern int ConnectNamedPipe(SafeFileHandle namedPipe, IntPtr overlapped);
 
         [DllImport("kernel32.dll", SetLastError = true)]
+        internal static extern bool GetOverlappedResult(SafeFileHandle file, IntPtr overlapped, out int bytesTransferred, bool wait);
+
+        [DllImport("kernel32.dll", SetLastError = true)]
         internal static extern bool DisconnectNamedPipe(SafeFileHandle namedPipe);
 
         [DllImport("kernel32.dll", SetLastError = true)]

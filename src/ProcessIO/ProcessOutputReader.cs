@@ -77,14 +77,17 @@ namespace ProcessIO
         {
             if (!GlobalConstants.DebugMode)
             {
-                if (process == null)
+                // The process is read once, so a reader left from an earlier Attach keeps to its
+                // own process.
+                Process p = process;
+                if (p == null)
                     return;
 
                 try
                 {
                     StringBuilder builder = new StringBuilder();
                     string currLine = null;
-                    while ((currLine = process.StandardOutput.ReadLine()) != null)
+                    while ((currLine = p.StandardOutput.ReadLine()) != null)
                     {
                         builder.Append(currLine);
                         builder.Append(Environment.NewLine);
@@ -103,14 +106,15 @@ namespace ProcessIO
         {
             if (!GlobalConstants.DebugMode)
             {
-                if (process == null)
+                Process p = process;
+                if (p == null)
                     return;
 
                 try
                 {
                     StringBuilder builder = new StringBuilder();
                     string currLine = null;
-                    while ((currLine = process.StandardError.ReadLine()) != null)
+                    while ((currLine = p.StandardError.ReadLine()) != null)
                     {
                         builder.Append(currLine);
                         builder.Append(Environment.NewLine);

@@ -391,8 +391,8 @@ namespace Automation.Common
             {
                 rootnode.AppendChild(parentnode);
             }
-            //Save the document
-            xDoc.Save(Path.Combine(GetApplicationPath(), "FLEX_Config.xml"));
+            //Save the document to the file it was loaded from
+            xDoc.Save(path);
             // The DIAG settings are written only after the XML save succeeded.
             ProductConfiguration.SetValue(ProductComponents.Main, "DIAG", "jvm", jvm.ToLower());
             ProductConfiguration.SetValue(ProductComponents.Main, "DIAG", "cmp", cmp.ToLower());

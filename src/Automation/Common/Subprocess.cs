@@ -63,13 +63,21 @@ namespace Automation.Common
                     proc.WaitForExit();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                proc.Kill();
-                
+                // A process that has already exited cannot be killed; the original error is
+                // rethrown with its stack trace either way.
+                try
+                {
+                    proc.Kill();
+                }
+                catch
+                {
+                }
+
                 outputHandler.AbortReaders();
 
-                throw ex;
+                throw;
             }
             finally
             {
@@ -89,6 +97,7 @@ namespace Automation.Common
                     outputHandler.GetStandardOutput().Trim(),
                     outputHandler.GetStandardError().Trim(),
                                          proc.ExitCode,timedOut);
+            proc.Close();
 
             return result;
         }       

@@ -48,7 +48,7 @@ namespace Automation.Common.Communication
         {
             int lastError;
             // Opens the existing server pipe for read and write with overlapped I/O, which the
-            // async FileStream in Read needs.
+            // async FileStream below needs.
             pipeHandle = NativeFileMethods.NativeFileMethods.eI5PrcOOO(PipeName, GenericRead | GenericWrite, 0, IntPtr.Zero, OpenExisting, FileFlagOverlapped, IntPtr.Zero);
 
             if (pipeHandle.IsInvalid)
@@ -56,12 +56,18 @@ namespace Automation.Common.Communication
 
             lastError = Marshal.GetLastWin32Error();
 
-            // Any nonzero last error after a valid handle is returned as its number, and the
-            // client is not marked connected.
+            // Any nonzero last error after a valid handle is returned as its number, the handle
+            // is closed, and the client is not marked connected.
             if (lastError > 0)
+            {
+                pipeHandle.Close();
                 return Convert.ToString(lastError);
+            }
 
             isConnected = true;
+            // The stream is created before the read thread starts, so SendMessage can write as
+            // soon as Connect returns.
+            pipeStream = new FileStream(pipeHandle, FileAccess.ReadWrite, 4096, true);
             readThread = new Thread(new ThreadStart(Read));
             readThread.Start();
             return "";
@@ -87,9 +93,8 @@ namespace Automation.Common.Communication
         //Read information from the named Pipe
         public void Read()
         {
-            // The stream is created on the read thread, so SendMessage does nothing until this
-            // line has run.
-            pipeStream = new FileStream(pipeHandle, FileAccess.ReadWrite, 4096, true);
+            // Disconnect clears the field, so the handle is kept here for the cleanup below.
+            SafeFileHandle handle = pipeHandle;
             List<byte> bytesArray = new List<byte>();
 
             byte[] buffer = new byte[4096];
@@ -183,10 +188,12 @@ namespace Automation.Common.Communication
                 }
 
             }
-            // Closing here runs on the reader thread, and Disconnect also closes the stream, so
-            // either may run first.
+            // The pipe is closed or failed, so the client is no longer connected. Closing here runs
+            // on the reader thread, and Disconnect also closes the stream, so either may run
+            // first.
+            isConnected = false;
             pipeStream.Close();
-            pipeHandle.Close();
+            handle.Close();
         }
 
         //Send a message to the server

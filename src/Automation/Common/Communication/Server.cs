@@ -120,11 +120,14 @@ namespace Automation.Common.Communication
 
                 if (clients.Count > 0)
                 {
-                    // Walks backwards so entries can leave the list during the walk without
-                    // skipping any.
-                    for (int i = clients.Count - 1; i >= 0; i--)
+                    // Walks backwards under the lock that ListenForMessages takes to remove its
+                    // client, so no entry leaves the list during the walk.
+                    lock (clients)
                     {
-                        clients[i].Close();
+                        for (int i = clients.Count - 1; i >= 0; i--)
+                        {
+                            clients[i].Close();
+                        }
                     }
                 }
             }
@@ -153,8 +156,8 @@ namespace Automation.Common.Communication
         {
             if (!GlobalConstants.DebugMode)
             {
-                // 0x3 opens the pipe duplex and 0x40000000 makes it overlapped. The FileStream in
-                // ListenForMessages is opened with isAsync true to match.
+                // 0x3 opens the pipe duplex and 0x40000000 makes it overlapped. The client's
+                // FileStream below is opened with isAsync true to match.
                 SafeFileHandle handle = global::NativeFileMethods.NativeFileMethods.CreateNamedPipe(
                     PipeName, // The unique pipe name.
                     (uint)(0x00000002 | 0x00000001 | 0x40000000), // The pipe is duplex and overlapped.
@@ -172,7 +175,34 @@ namespace Automation.Common.Communication
                 // If the pipe handle is okay, wait for the client's connection.
                 if (!handle.IsInvalid)
                 {
-                    int result = global::NativeFileMethods.NativeFileMethods.ConnectNamedPipe(handle, IntPtr.Zero);
+                    // The pipe is overlapped, so the connect is given an overlapped structure and
+                    // its event is waited on. A client that connected before this call gives
+                    // ERROR_PIPE_CONNECTED (535), which also counts as connected.
+                    int result = 0;
+                    ManualResetEvent connectedEvent = new ManualResetEvent(false);
+                    NativeOverlapped overlapped = new NativeOverlapped();
+                    overlapped.EventHandle = connectedEvent.SafeWaitHandle.DangerousGetHandle();
+                    IntPtr overlappedPointer = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(NativeOverlapped)));
+                    try
+                    {
+                        Marshal.StructureToPtr(overlapped, overlappedPointer, false);
+                        result = global::NativeFileMethods.NativeFileMethods.ConnectNamedPipe(handle, overlappedPointer);
+                        int error = Marshal.GetLastWin32Error();
+                        int transferred;
+                        if (result == 0 && error == 997 && connectedEvent.WaitOne()) // ERROR_IO_PENDING
+                            result = global::NativeFileMethods.NativeFileMethods.GetOverlappedResult(handle, overlappedPointer, out transferred, false) ? 1 : 0;
+                        else if (result == 0 && error == 535)
+                            result = 1;
+                    }
+                    finally
+                    {
+                        // With no client, or when Stop ended the wait, the pipe is closed here,
+                        // which also cancels a pending connect before its structure is freed.
+                        if (result == 0 || Server.isConnected != true)
+                            handle.Close();
+                        Marshal.FreeHGlobal(overlappedPointer);
+                        connectedEvent.Close();
+                    }
 
                     //Check this to not throw an exception while the dummy message is sent
                     if (Server.isConnected != true)
@@ -182,6 +212,9 @@ namespace Automation.Common.Communication
                     {
                         Client c = new Client();
                         c.handle = handle;
+                        // The stream is created before the client is listed and flagged connected,
+                        // so SendMessage always finds it.
+                        c.stream = new FileStream(handle, FileAccess.ReadWrite, 4096, true);
 
                         //Add active clients
                         lock (clients)
@@ -210,7 +243,6 @@ namespace Automation.Common.Communication
             if (!GlobalConstants.DebugMode)
             {
                 Client c = (Client)client;
-                c.stream = new FileStream(c.handle, FileAccess.ReadWrite, 4096, true);
                 List<Byte> overall = new List<Byte>();
 
                 while (true)
@@ -318,13 +350,15 @@ namespace Automation.Common.Communication
                 }
 
                 // Closes the stream before the handle it wraps, then drops the client under the
-                // same lock used by SendMessage.
+                // same lock used by SendMessage. Stop's Close may clear the handle meanwhile, so it
+                // is read once.
                 if (c != null)
                 {
+                    SafeFileHandle handle = c.handle;
                     if (c.stream != null)
                         c.stream.Close();
-                    if (c.handle != null)
-                        c.handle.Close();
+                    if (handle != null)
+                        handle.Close();
 
                     //Related to clients object
                     lock (clients)

@@ -128,6 +128,10 @@ namespace Automation.Common.Configuration
             if (!(Char.IsLetter(name[0])))
                 return false;
 
+            // Each backslash-separated name of a section also starts with a letter.
+            foreach (string part in name.Split(PathSeparator))
+                if (part.Length == 0 || !Char.IsLetter(part[0])) return false;
+
             foreach (char c in name)
             {
                 if (!Char.IsLetterOrDigit(c) && c != '_')

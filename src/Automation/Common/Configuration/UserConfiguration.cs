@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Xml;
 
 namespace Automation.Common.Configuration
@@ -268,7 +269,9 @@ namespace Automation.Common.Configuration
                 XmlNodeList nodes = doc.SelectNodes(xPathQuery);
                 if (requestType.Equals(RequestTypes.Delete))
                 {
-                    foreach (XmlNode node in nodes)
+                    // The matches are copied first: removing a node while the lazily read list is
+                    // walked can skip the later ones.
+                    foreach (XmlNode node in new List<XmlNode>(nodes.Cast<XmlNode>()))
                         node.ParentNode.RemoveChild(node);
 
                     doc.Save(UserConfigurationFilePath);
@@ -322,7 +325,7 @@ namespace Automation.Common.Configuration
         /// <summary>
         /// Quotes a value so that it can be used as a string literal inside an XPath expression.
         /// </summary>
-        private static string ToXPathLiteral(string value)
+        internal static string ToXPathLiteral(string value)
         {
             if (value == null)
                 return "''";
@@ -350,9 +353,13 @@ namespace Automation.Common.Configuration
                 return false;
 
             // Names must start with a letter and may contain only letters, digits and, for
-            // sections, the backslash, so they are always valid XML element names.
+            // sections, the backslash between names that each start with a letter, so they are
+            // always valid XML element names.
             if (!char.IsLetter(s[0]))
                 return false;
+
+            foreach (string name in s.Split(SectionSeperator))
+                if (name.Length == 0 || !char.IsLetter(name[0])) return false;
 
             foreach (char c in s)
             {

@@ -27,6 +27,8 @@ namespace Automation.Common.Player
         public byte[] buffer = null;
         // Received data string.
         public StringBuilder sb = null;
+        // Decodes the received bytes as UTF-8 across reads.
+        public Decoder decoder = Encoding.UTF8.GetDecoder();
 
         static StateObject()
         {
@@ -79,6 +81,7 @@ namespace Automation.Common.Player
             catch
             {
                 // A failed connect pauses 100 ms, which spaces out the polling attempts.
+                tc.Close();
                 tc = null;
                 GC.Collect();
                 Thread.Sleep(100);
@@ -116,15 +119,17 @@ namespace Automation.Common.Player
                     }
 
                     // Polls the endpoint for up to 3000 ms of tick count and returns without
-                    // sending if the server never answers.
+                    // sending if the server never answers. The unsigned difference stays right
+                    // when the tick count wraps.
                     bool isServerAlive = false;
-                    long t1 = GetTickCount();
+                    uint t1 = GetTickCount();
                     while (!isServerAlive)
                     {
                         isServerAlive = isAlive(localEndPoint);
-                        long t2 = GetTickCount();
-                        if ((t2 - t1) >= 3000)
+                        uint t2 = GetTickCount();
+                        if (unchecked(t2 - t1) >= 3000)
                         {
+                            client.Close();
                             return;
                         }
                     }
@@ -142,7 +147,8 @@ namespace Automation.Common.Player
                 catch (Exception ex)
                 {
                     // Errors are logged with this method's name and are not rethrown to the
-                    // caller.
+                    // caller. The socket is closed.
+                    client.Close();
                     Log.Write(Log.Modules.Player, Log.LogTypes.FATAL, new System.Diagnostics.StackFrame(0).GetMethod().Name, String.Empty, ex);
                 }
             }        
@@ -206,8 +212,11 @@ namespace Automation.Common.Player
                     // has arrived.
                     if (bytesRead > 0)
                     {
-                        // There might be more data, so store the data received so far.
-                        state.sb.Append(Encoding.UTF8.GetString(state.buffer, 0, bytesRead));
+                        // There might be more data, so store the data received so far. The decoder
+                        // keeps a character split between two reads until its last bytes arrive.
+                        char[] chars = new char[state.decoder.GetCharCount(state.buffer, 0, bytesRead)];
+                        state.decoder.GetChars(state.buffer, 0, bytesRead, chars, 0);
+                        state.sb.Append(chars);
 
                         // Get the rest of the data.
                         client.BeginReceive(state.buffer, 0, StateObject.BufferSize, 0,
@@ -218,12 +227,11 @@ namespace Automation.Common.Player
                         // All the data has arrived; put it in response.
                         if (state.sb.Length > 1)
                         {
-                            // response is stored, and the socket shut down, only when more than
-                            // one character was received.
+                            // response is stored only when more than one character was received.
                             response = state.sb.ToString();
-                            client.Shutdown(SocketShutdown.Both);
-                            client.Close();
                         }
+                        client.Shutdown(SocketShutdown.Both);
+                        client.Close();
                     }
                 }
                 catch (Exception ex)

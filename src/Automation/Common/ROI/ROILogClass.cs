@@ -123,10 +123,9 @@ namespace Automation.Common.ROI
 
             this.isDeletedTask = false;
 
-            // The custom "/" in the format is the culture's date separator. ReadFromXmlFile splits
-            // on "/", so a culture with a different separator makes parsing fail and the catch
-            // drops the rest of the rows.
-            this.timeLog = String.Format("{0:MM/dd/yyyy}", DateTime.Today);
+            // The "/" is quoted in the format, so it stays a slash whatever the culture's date
+            // separator, as ReadFromXmlFile splits on "/".
+            this.timeLog = String.Format("{0:MM'/'dd'/'yyyy}", DateTime.Today);
         }
 
         /// <summary>
@@ -141,7 +140,7 @@ namespace Automation.Common.ROI
 
             this.isDeletedTask = false;
 
-            this.timeLog = String.Format("{0:MM/dd/yyyy}", DateTime.Today);
+            this.timeLog = String.Format("{0:MM'/'dd'/'yyyy}", DateTime.Today);
 
             this.objTaskLog = roiTaskLog;
 
@@ -191,10 +190,9 @@ namespace Automation.Common.ROI
             doc.Load(filePath);
             try
             {
-                // The task name is put between double quotes inside the XPath. A name that
-                // contains a double quote makes the expression invalid, which is caught below, so
-                // the task counts as not found.
-                var xPath = "/TagExpert/ROIReport[@taskName=" + "\"" + objTaskLog.taskName + "\"" + "]";
+                // The task name is quoted with ToXPathLiteral, so quotes inside it cannot break
+                // the expression.
+                var xPath = "/TagExpert/ROIReport[@taskName=" + UserConfiguration.ToXPathLiteral(objTaskLog.taskName) + "]";
                 XmlNodeList nodeList = doc.SelectNodes(xPath);
                 if (nodeList.Count > 0)
                 {
@@ -262,7 +260,7 @@ namespace Automation.Common.ROI
             xmldoc.Load(filePath);
             try
             {
-                var xPath = "/TagExpert/ROIReport[@taskName=" + "\"" + objTaskLog.taskName + "\"" + "]";
+                var xPath = "/TagExpert/ROIReport[@taskName=" + UserConfiguration.ToXPathLiteral(objTaskLog.taskName) + "]";
                 XmlNodeList nodeList = xmldoc.SelectNodes(xPath);
                 // With this OR, the count is never checked once the list is not null; an empty
                 // list simply runs no loop iterations.
@@ -717,14 +715,14 @@ namespace Automation.Common.ROI
             }
             try
             {
-                // A missing report file also throws here, so it goes through File.Move, which
-                // throws for a missing source. That exception leaves this method and is caught in
-                // WriteToRoiLogFile, so nothing is logged for that run.
+                // A missing report file also throws here. Only a file that is there is kept
+                // under the _Corrupt_ name; either way a fresh report file is created.
                 doc = XDocument.Load(this.xmlFilePath);
             }
             catch
             {
-                File.Move(this.xmlFilePath, corruptROIFilename);
+                if (File.Exists(this.xmlFilePath))
+                    File.Move(this.xmlFilePath, corruptROIFilename);
                 bool tempbool = CreateReportFile();
 
 
