@@ -260,6 +260,7 @@ namespace Automation.Common
                 plugInRunner.Start();
                 plugInRunner.WaitForExit();
                 exitCode = plugInRunner.ExitCode;
+                plugInRunner.Close();
             }
             catch (Exception)
             {
@@ -294,6 +295,7 @@ namespace Automation.Common
                 plugInRunner.Start();
                 plugInRunner.WaitForExit();
                 exitCode = plugInRunner.ExitCode;
+                plugInRunner.Close();
             }
             catch (Exception)
             {
@@ -860,6 +862,7 @@ namespace Automation.Common
                 plugInRunner.Start();
                 plugInRunner.WaitForExit();
                 exitCode = plugInRunner.ExitCode;
+                plugInRunner.Close();
             }
             catch
             {
