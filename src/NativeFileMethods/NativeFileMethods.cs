@@ -25,9 +25,9 @@ namespace NativeFileMethods
         internal static extern bool CloseHandle(SafeFileHandle handle);
 
         /// <summary>
-        /// CreateFile; the caller reads the error with Marshal.GetLastWin32Error.
+        /// The caller reads the error with Marshal.GetLastWin32Error.
         /// </summary>
-        [DllImport("kernel32.dll", EntryPoint = "CreateFile", SetLastError = true, CharSet = CharSet.Unicode)]
-        internal static extern SafeFileHandle eI5PrcOOO(string fileName, uint desiredAccess, uint shareMode, IntPtr securityAttributes, uint creationDisposition, uint flagsAndAttributes, IntPtr template);
+        [DllImport("kernel32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
+        internal static extern SafeFileHandle CreateFile(string fileName, uint desiredAccess, uint shareMode, IntPtr securityAttributes, uint creationDisposition, uint flagsAndAttributes, IntPtr template);
     }
 }

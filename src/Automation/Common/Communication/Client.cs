@@ -49,7 +49,7 @@ namespace Automation.Common.Communication
             int lastError;
             // Opens the existing server pipe for read and write with overlapped I/O, which the
             // async FileStream below needs.
-            pipeHandle = NativeFileMethods.NativeFileMethods.eI5PrcOOO(PipeName, GenericRead | GenericWrite, 0, IntPtr.Zero, OpenExisting, FileFlagOverlapped, IntPtr.Zero);
+            pipeHandle = NativeFileMethods.NativeFileMethods.CreateFile(PipeName, GenericRead | GenericWrite, 0, IntPtr.Zero, OpenExisting, FileFlagOverlapped, IntPtr.Zero);
 
             if (pipeHandle.IsInvalid)
                 return "Pipe is cva.";
