@@ -110,7 +110,7 @@ namespace Automation.Common.Communication
                         && !listenerThread.ThreadState.Equals(ThreadState.Unstarted))
                     {
                         //Write a dummy message to the pipe handles are not going dead lock while closing them
-                        WriteEncryptedMessage();
+                        WriteDummyMessage();
                         // Gives the reader time to take the dummy write before the handle under it
                         // is closed. This relies on clients holding at least one entry.
                         Thread.Sleep(300);
@@ -133,7 +133,7 @@ namespace Automation.Common.Communication
             }
         }
 
-        private void WriteEncryptedMessage()
+        private void WriteDummyMessage()
         {
             if (!GlobalConstants.DebugMode)
             {
