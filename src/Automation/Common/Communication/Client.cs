@@ -129,7 +129,7 @@ namespace Automation.Common.Communication
                             bytesArray.AddRange(buffer);
                         }
                     }
-                    while (buffer[count - 1] != (byte)2);
+                    while (buffer[count - 1] != 2);
                 }
                 catch
                 {
@@ -154,7 +154,7 @@ namespace Automation.Common.Communication
                             // Deserialize includes its trailing byte 2.
                             for (int i = 0; i < bytesArray.Count; i++)
                             {
-                                if (bytesArray[i] == (byte)2)
+                                if (bytesArray[i] == 2)
                                 {
                                     Message message = new Message();
                                     message = message.Deserialize(bytesArray.GetRange(start, i + 1 - start).ToArray());

@@ -160,10 +160,10 @@ namespace Automation.Common.Communication
                 // FileStream below is opened with isAsync true to match.
                 SafeFileHandle handle = global::NativeFileMethods.NativeFileMethods.CreateNamedPipe(
                     PipeName, // The unique pipe name.
-                    (uint)(0x00000002 | 0x00000001 | 0x40000000), // The pipe is duplex and overlapped.
+                    0x00000002 | 0x00000001 | 0x40000000, // The pipe is duplex and overlapped.
 
-                    (int)0 | // Byte-read mode.
-                    (int)0, // Blocking mode is on.
+                    0 | // Byte-read mode.
+                    0, // Blocking mode is on.
 
                     255, // Max server instances.
                     4096, // Output buffer size.
@@ -275,7 +275,7 @@ namespace Automation.Common.Communication
                             // Zeroes the unused tail so bytes left over from an earlier, longer
                             // read are not taken as new data.
                             for (int i = bytesRead; i < 4096; i++)
-                                byteData[i] = (Byte)0;
+                                byteData[i] = 0;
 
                             if (!bytesRead.Equals(4096))
                             {
@@ -314,7 +314,7 @@ namespace Automation.Common.Communication
                                         // the pieces are [0..4] and [5..9], each 5 bytes long.
                                         for (int i = 0; i < overall.Count; i++)
                                         {
-                                            if ((Byte)overall[i] == (Byte)2)
+                                            if (overall[i] == 2)
                                             {
                                                 Message message = new Message();
                                                 message = message.Deserialize(overall.GetRange(startIndex, i + 1 - startIndex).ToArray());
