@@ -257,10 +257,10 @@ namespace Automation.Common.SystemLog
 
                 // Enum member names are used directly as element names. Renaming a LogEntires
                 // member changes the file format and breaks reading older logs.
-                strSyslog = string.Format("<Table><{0}>{1}</{0}>", ((LogEntires)LogEntires.TYP).ToString(), sysLogMain.ToString());
+                strSyslog = string.Format("<Table><{0}>{1}</{0}>", LogEntires.TYP.ToString(), sysLogMain.ToString());
                 // The ID element is written only for a nonzero sub category. Entries without it
                 // show an empty value once read into a DataTable, which CheckRows relies on.
-                if (sysLogSub != 0) strSyslog += string.Format("<{0}>{1}</{0}>", ((LogEntires)LogEntires.ID).ToString(), sysLogSub.ToString());
+                if (sysLogSub != 0) strSyslog += string.Format("<{0}>{1}</{0}>", LogEntires.ID.ToString(), sysLogSub.ToString());
 
                 #region Modify For Security Vulnerability
                 //For string fileName
@@ -303,8 +303,8 @@ namespace Automation.Common.SystemLog
                 strSyslog += GetCommonNodes();
                 // Status and suite name are optional elements, omitted for 0 and for null or empty
                 // values.
-                if (status != 0) strSyslog += string.Format(StringResources.DecodePayloadText(21084), ((LogEntires)LogEntires.STA).ToString(), status);
-                if (!string.IsNullOrEmpty(suiteName)) strSyslog += string.Format(StringResources.DecodePayloadText(21108), ((LogEntires)LogEntires.SNM).ToString(), suiteName);
+                if (status != 0) strSyslog += string.Format(StringResources.DecodePayloadText(21084), LogEntires.STA.ToString(), status);
+                if (!string.IsNullOrEmpty(suiteName)) strSyslog += string.Format(StringResources.DecodePayloadText(21108), LogEntires.SNM.ToString(), suiteName);
 
                 //For string description
                 if (!string.IsNullOrEmpty(description))
@@ -328,7 +328,7 @@ namespace Automation.Common.SystemLog
                 }
 
                 // DESC is always written. A null description produces an empty element.
-                strSyslog += string.Format("<{0}>{1}</{0}>", ((LogEntires)LogEntires.DESC).ToString(), description);
+                strSyslog += string.Format("<{0}>{1}</{0}>", LogEntires.DESC.ToString(), description);
 
                 return System.Text.Encoding.UTF8.GetBytes(strSyslog);
             }
@@ -362,10 +362,10 @@ namespace Automation.Common.SystemLog
                                         "<{2}>{3}</{2}>" +
                                         "<{4}>{5}</{4}>" +
                                         "<{6}>{7}</{6}>",
-                                        ((LogEntires)LogEntires.NAM).ToString(), fileName,
-                                        ((LogEntires)LogEntires.RPATH).ToString(), fileRelPath,
-                                        ((LogEntires)LogEntires.DT).ToString(), logDate,
-                                        ((LogEntires)LogEntires.TIM).ToString(), logTime);
+                                        LogEntires.NAM.ToString(), fileName,
+                                        LogEntires.RPATH.ToString(), fileRelPath,
+                                        LogEntires.DT.ToString(), logDate,
+                                        LogEntires.TIM.ToString(), logTime);
             return strXMLNodes;
         }
 
@@ -417,22 +417,22 @@ namespace Automation.Common.SystemLog
             else if (fileExt == ".aswf")
             {
                 SysLogMainC = Convert.ToInt32(SysLogMainCat.Workflow);
-                strLogType = ((SysLogMainCat)SysLogMainCat.Workflow).ToString();
+                strLogType = SysLogMainCat.Workflow.ToString();
             }
             else if (fileExt == ".asrpt")
             {
                 SysLogMainC = Convert.ToInt32(SysLogMainCat.Report);
-                strLogType = ((SysLogMainCat)SysLogMainCat.Report).ToString();
+                strLogType = SysLogMainCat.Report.ToString();
             }
             else if (fileExt == ".exe")
             {
                 SysLogMainC = Convert.ToInt32(SysLogMainCat.Exe);
-                strLogType = ((SysLogMainCat)SysLogMainCat.Exe).ToString();
+                strLogType = SysLogMainCat.Exe.ToString();
             }
             else if (fileExt == ".bdd" || fileExt == StringResources.DecodePayloadText(21466))
             {
                 SysLogMainC = Convert.ToInt32(SysLogMainCat.Script);
-                strLogType = ((SysLogMainCat)SysLogMainCat.Script).ToString();
+                strLogType = SysLogMainCat.Script.ToString();
             }
             else if (fileExt == StringResources.DecodePayloadText(21476))
             {
@@ -448,7 +448,7 @@ namespace Automation.Common.SystemLog
                             SysLogMainC = Convert.ToInt32(SysLogMainCat.Run_Suite);
                             // The display name replaces underscores with spaces, so "Run_Suite"
                             // becomes "Run Suite".
-                            strLogType = ((SysLogMainCat)SysLogMainCat.Run_Suite).ToString().Replace('_', ' ');
+                            strLogType = SysLogMainCat.Run_Suite.ToString().Replace('_', ' ');
                         }
                         break;
                 }
@@ -660,10 +660,10 @@ namespace Automation.Common.SystemLog
                     case Routines.ProductTypes.TA:
                     case Routines.ProductTypes.TAS:
                     case Routines.ProductTypes.TAES:
-                        strSysLogType = ((SystemLogType)SystemLogType.Test_Creation).ToString();
+                        strSysLogType = SystemLogType.Test_Creation.ToString();
                         break;
                     default:
-                        strSysLogType = ((SystemLogType)SystemLogType.Task_Creation).ToString();
+                        strSysLogType = SystemLogType.Task_Creation.ToString();
                         break;
                 }
             }
@@ -675,10 +675,10 @@ namespace Automation.Common.SystemLog
                     case Routines.ProductTypes.TA:
                     case Routines.ProductTypes.TAS:
                     case Routines.ProductTypes.TAES:
-                        strSysLogType = ((SystemLogType)SystemLogType.Test_Run).ToString();
+                        strSysLogType = SystemLogType.Test_Run.ToString();
                         break;
                     default:
-                        strSysLogType = ((SystemLogType)SystemLogType.Task_Run).ToString();
+                        strSysLogType = SystemLogType.Task_Run.ToString();
                         break;
                 }
             }
@@ -690,10 +690,10 @@ namespace Automation.Common.SystemLog
                     case Routines.ProductTypes.TA:
                     case Routines.ProductTypes.TAS:
                     case Routines.ProductTypes.TAES:
-                        strSysLogType = ((SystemLogType)SystemLogType.Test_Modification).ToString();
+                        strSysLogType = SystemLogType.Test_Modification.ToString();
                         break;
                     default:
-                        strSysLogType = ((SystemLogType)SystemLogType.Task_Modification).ToString();
+                        strSysLogType = SystemLogType.Task_Modification.ToString();
                         break;
                 }
             }
@@ -705,52 +705,52 @@ namespace Automation.Common.SystemLog
                     case Routines.ProductTypes.TA:
                     case Routines.ProductTypes.TAS:
                     case Routines.ProductTypes.TAES:
-                        strSysLogType = ((SystemLogType)SystemLogType.Test_Deleted).ToString();
+                        strSysLogType = SystemLogType.Test_Deleted.ToString();
                         break;
                     default:
-                        strSysLogType = ((SystemLogType)SystemLogType.Task_Deleted).ToString();
+                        strSysLogType = SystemLogType.Task_Deleted.ToString();
                         break;
                 }
             }
 
             else if (MainCat == Convert.ToInt32(SysLogMainCat.Workflow) &&
                      SubCat == Convert.ToInt32(SysLogSubCat.Create))
-                strSysLogType = ((SystemLogType)SystemLogType.WorkFlow_Creation).ToString();
+                strSysLogType = SystemLogType.WorkFlow_Creation.ToString();
             else if (MainCat == Convert.ToInt32(SysLogMainCat.Workflow) &&
                      SubCat == Convert.ToInt32(SysLogSubCat.Run))
-                strSysLogType = ((SystemLogType)SystemLogType.Workflow_Run).ToString();
+                strSysLogType = SystemLogType.Workflow_Run.ToString();
             else if (MainCat == Convert.ToInt32(SysLogMainCat.Workflow) &&
                      SubCat == Convert.ToInt32(SysLogSubCat.Modify))
-                strSysLogType = ((SystemLogType)SystemLogType.Workflow_Modification).ToString();
+                strSysLogType = SystemLogType.Workflow_Modification.ToString();
             else if (MainCat == Convert.ToInt32(SysLogMainCat.Workflow) &&
                      SubCat == Convert.ToInt32(SysLogSubCat.Delete))
-                strSysLogType = ((SystemLogType)SystemLogType.Workflow_Deleted).ToString();
+                strSysLogType = SystemLogType.Workflow_Deleted.ToString();
 
             else if (MainCat == Convert.ToInt32(SysLogMainCat.Run_Suite) &&
                      SubCat == Convert.ToInt32(SysLogSubCat.Create))
-                strSysLogType = ((SystemLogType)SystemLogType.Run_Suite_Creation).ToString();
+                strSysLogType = SystemLogType.Run_Suite_Creation.ToString();
             else if (MainCat == Convert.ToInt32(SysLogMainCat.Run_Suite) &&
                      SubCat == Convert.ToInt32(SysLogSubCat.Run))
-                strSysLogType = ((SystemLogType)SystemLogType.Run_Suite_Run).ToString();
+                strSysLogType = SystemLogType.Run_Suite_Run.ToString();
             else if (MainCat == Convert.ToInt32(SysLogMainCat.Run_Suite) &&
                      SubCat == Convert.ToInt32(SysLogSubCat.Modify))
-                strSysLogType = ((SystemLogType)SystemLogType.Run_Suite_Modification).ToString();
+                strSysLogType = SystemLogType.Run_Suite_Modification.ToString();
             else if (MainCat == Convert.ToInt32(SysLogMainCat.Run_Suite) &&
                      SubCat == Convert.ToInt32(SysLogSubCat.Delete))
-                strSysLogType = ((SystemLogType)SystemLogType.Run_Suite_Deleted).ToString();
+                strSysLogType = SystemLogType.Run_Suite_Deleted.ToString();
 
             else if (MainCat == Convert.ToInt32(SysLogMainCat.Report) &&
                      SubCat == Convert.ToInt32(SysLogSubCat.Create))
-                strSysLogType = ((SystemLogType)SystemLogType.Report_Creation).ToString();
+                strSysLogType = SystemLogType.Report_Creation.ToString();
             else if (MainCat == Convert.ToInt32(SysLogMainCat.Report) &&
                      SubCat == Convert.ToInt32(SysLogSubCat.Run))
-                strSysLogType = ((SystemLogType)SystemLogType.Report_Run).ToString();
+                strSysLogType = SystemLogType.Report_Run.ToString();
             else if (MainCat == Convert.ToInt32(SysLogMainCat.Report) &&
                      SubCat == Convert.ToInt32(SysLogSubCat.Modify))
-                strSysLogType = ((SystemLogType)SystemLogType.Report_Modification).ToString();
+                strSysLogType = SystemLogType.Report_Modification.ToString();
             else if (MainCat == Convert.ToInt32(SysLogMainCat.Report) &&
                      SubCat == Convert.ToInt32(SysLogSubCat.Delete))
-                strSysLogType = ((SystemLogType)SystemLogType.Report_Deleted).ToString();
+                strSysLogType = SystemLogType.Report_Deleted.ToString();
 
             else if (SubCat == Convert.ToInt32(SysLogSubCat.Toexe))
             {
@@ -759,10 +759,10 @@ namespace Automation.Common.SystemLog
                     case Routines.ProductTypes.TA:
                     case Routines.ProductTypes.TAS:
                     case Routines.ProductTypes.TAES:
-                        strSysLogType = ((SystemLogType)SystemLogType.Test_To_Exe).ToString();
+                        strSysLogType = SystemLogType.Test_To_Exe.ToString();
                         break;
                     default:
-                        strSysLogType = ((SystemLogType)SystemLogType.Task_To_Exe).ToString();
+                        strSysLogType = SystemLogType.Task_To_Exe.ToString();
                         break;
                 }
             }
@@ -773,35 +773,35 @@ namespace Automation.Common.SystemLog
                     case Routines.ProductTypes.TA:
                     case Routines.ProductTypes.TAS:
                     case Routines.ProductTypes.TAES:
-                        strSysLogType = ((SystemLogType)SystemLogType.Test_Properties).ToString();
+                        strSysLogType = SystemLogType.Test_Properties.ToString();
                         break;
                     default:
-                        strSysLogType = ((SystemLogType)SystemLogType.Task_Properties).ToString();
+                        strSysLogType = SystemLogType.Task_Properties.ToString();
                         break;
                 }
             }
             else if (MainCat == Convert.ToInt32(SysLogMainCat.AppConfig) && SubCat == 0)
-                strSysLogType = ((SystemLogType)SystemLogType.App_Configuration).ToString();
+                strSysLogType = SystemLogType.App_Configuration.ToString();
             else if (MainCat == Convert.ToInt32(SysLogMainCat.File))
-                strSysLogType = ((SystemLogType)SystemLogType.File).ToString();
+                strSysLogType = SystemLogType.File.ToString();
             else if (MainCat == Convert.ToInt32(SysLogMainCat.Folder))
-                strSysLogType = ((SystemLogType)SystemLogType.Folder).ToString();
+                strSysLogType = SystemLogType.Folder.ToString();
 
             else if (SubCat == Convert.ToInt32(SysLogSubCat.SchCreate)||
                      SubCat == Convert.ToInt32(SysLogSubCat.SchModify)  ||
                      SubCat == Convert.ToInt32(SysLogSubCat.SchDelete))
-                strSysLogType = ((SystemLogType)SystemLogType.Schedule).ToString() ;
+                strSysLogType = SystemLogType.Schedule.ToString() ;
 
             else if (SubCat == Convert.ToInt32(SysLogSubCat.TriCreate) ||
                      SubCat == Convert.ToInt32(SysLogSubCat.TriModify) ||
                      SubCat == Convert.ToInt32(SysLogSubCat.TriDelete) ||
                      SubCat == Convert.ToInt32(SysLogSubCat.TriEnable) ||
                      SubCat == Convert.ToInt32(SysLogSubCat.TriDisable))
-                strSysLogType = ((SystemLogType)SystemLogType.Trigger).ToString() ;
+                strSysLogType = SystemLogType.Trigger.ToString() ;
 
 
             else if (MainCat == Convert.ToInt32(SysLogMainCat.Script))
-                strSysLogType = ((SystemLogType)SystemLogType.Script).ToString();
+                strSysLogType = SystemLogType.Script.ToString();
 
             // A pair with no match returns an empty string. Underscores become spaces, so
             // "Run_Suite_Run" shows as "Run Suite Run".
