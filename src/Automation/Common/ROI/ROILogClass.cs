@@ -238,10 +238,7 @@ namespace Automation.Common.ROI
                 element.Attributes.Append(attsecsave);
                 element.Attributes.Append(attcountsplay);
 
-                XmlNode child = (XmlNode)element;
-
-                child = AddChildLog(child);
-                argNode.AppendChild(child);
+                argNode.AppendChild(AddChildLog(element));
 
                 xmldoc.Save(filePath);
             }
@@ -270,8 +267,7 @@ namespace Automation.Common.ROI
                     {
                         if (node.Attributes[0].Value == objTaskLog.taskName)
                         {
-                            XmlNode childNode = (XmlNode)node;
-                            childNode = AddChildLog(childNode);
+                            AddChildLog(node);
                         }
 
                     }
@@ -391,7 +387,7 @@ namespace Automation.Common.ROI
                 // Deployment scales taskRoi by ROIConstant.ROIRunTask and returns in seconds,
                 // skipping the agent scaling below.
                 case TaskStatusEnum.DeployTask:
-                    roiTime += (objTaskLog.taskRoi * System.Convert.ToDouble(ROIConstant.ROIRunTask));
+                    roiTime += objTaskLog.taskRoi * ROIConstant.ROIRunTask;
                     return roiTime;
                 case TaskStatusEnum.Hotkey:
                 case TaskStatusEnum.Password:
@@ -413,7 +409,7 @@ namespace Automation.Common.ROI
 
             // The knowledge-cap bonus is added before the minute conversion, so it is also scaled
             // by agent count.
-            if (toCheckUploadFirstTime) roiTime += System.Convert.ToDouble(ROIConstant.ROIKnowledgeCap);
+            if (toCheckUploadFirstTime) roiTime += ROIConstant.ROIKnowledgeCap;
 
             // Converts seconds to minutes and scales by the configured agent count, rounded to two
             // places. For example, 10 s of task time plus 15 s of CPU time with 2 agents gives
@@ -453,15 +449,15 @@ namespace Automation.Common.ROI
                 roitime = 120;
             }
             else if ((toCheckCPUTime >= 81) && (toCheckCPUTime <= 100))
-                roitime = 150 + System.Convert.ToInt32(ROIConstant.ROIFTP);
+                roitime = 150 + ROIConstant.ROIFTP;
             else if ((toCheckCPUTime >= 101) && (toCheckCPUTime <= 200))
-                roitime = 180 + System.Convert.ToInt32(ROIConstant.ROIFTP);
+                roitime = 180 + ROIConstant.ROIFTP;
             else if ((toCheckCPUTime >= 201) && (toCheckCPUTime <= 300))
-                roitime = 240 + System.Convert.ToInt32(ROIConstant.ROIFTP);
+                roitime = 240 + ROIConstant.ROIFTP;
             else if (toCheckCPUTime >= 301)
-                roitime = 300 + System.Convert.ToInt32(ROIConstant.ROIFTP);
+                roitime = 300 + ROIConstant.ROIFTP;
 
-            return System.Convert.ToDouble(roitime);
+            return roitime;
         }
 
         /// <summary>
@@ -561,7 +557,7 @@ namespace Automation.Common.ROI
                         double roiNewTimepreCheck = roiPreviousTime;
                         try
                         {
-                            roiPreviousTime += System.Convert.ToDouble(rt.FetchSum);
+                            roiPreviousTime += rt.FetchSum;
                             dt.Rows.Add(new object[] { System.Convert.ToDateTime(rt.Fetchdt), roiPreviousTime }); ;
                         }
                         catch (OverflowException)
@@ -723,7 +719,7 @@ namespace Automation.Common.ROI
             {
                 if (File.Exists(this.xmlFilePath))
                     File.Move(this.xmlFilePath, corruptROIFilename);
-                bool tempbool = CreateReportFile();
+                CreateReportFile();
 
 
             }
