@@ -269,7 +269,7 @@ namespace Automation.Common
         /// <param name="winHnd"></param>
         public static string SetJresetting(IntPtr winHnd)
         {
-            //Step 1 - Check java exe path for JRE or JDK folder
+            // Check java exe path for JRE or JDK folder
 
             SearchJavaExeFolder(winHnd);
             

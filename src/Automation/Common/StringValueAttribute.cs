@@ -8,7 +8,7 @@ namespace Automation.Common
     public class StringValueAttribute : System.Attribute
     {
 
-        //STEP 2: Define string value
+        // Define string value
         private string stringValue;
 
         /// <summary>
@@ -16,7 +16,7 @@ namespace Automation.Common
         /// </summary>
         public StringValueAttribute(string value)
         {
-            //STEP 4: Now we can actually set it on the member variable 
+            // Set it on the member variable
             this.stringValue = value;
         }
 
@@ -26,7 +26,7 @@ namespace Automation.Common
 
         }
 
-        //STEP 5: Override the ToString method in this attribute class to return the value 
+        // Override the ToString method in this attribute class to return the value 
         //stored in the stringValue member variable.
         public override string ToString()
         {
