@@ -196,9 +196,9 @@ namespace Automation.Common
 
             // The level name, for example "DEBUG", is the key under commonsettings\logsettings; a
             // missing key reads as "off", so logging is disabled unless switched on.
-            string bEnableLog = Configuration.ProductConfiguration.GetValue(compnent, "commonsettings\\logsettings", t.ToString(), "off").ToLower();
+            string enableLog = Configuration.ProductConfiguration.GetValue(compnent, "commonsettings\\logsettings", t.ToString(), "off").ToLower();
             // Only "on" or "true", in any case, enable the level.
-            if (bEnableLog.Equals("on") || bEnableLog.Equals("true")) return true;
+            if (enableLog.Equals("on") || enableLog.Equals("true")) return true;
             return false;
         }
 

@@ -86,8 +86,8 @@ namespace Automation.Common.Configuration
                         XmlDeclaration xmldecl;
                         // A new file gets an XML declaration placed before an empty Root element.
                         xmldecl = doc.CreateXmlDeclaration("1.0", "utf-8", string.Empty);
-                        XmlElement root0 = doc.CreateElement("Root");
-                        doc.AppendChild(root0);
+                        XmlElement rootElement = doc.CreateElement("Root");
+                        doc.AppendChild(rootElement);
                         doc.InsertBefore(xmldecl, doc.DocumentElement);
                     }
                     else

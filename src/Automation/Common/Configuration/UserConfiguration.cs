@@ -122,8 +122,8 @@ namespace Automation.Common.Configuration
                         // declaration.
                         XmlDeclaration decl = doc.CreateXmlDeclaration("1.0", "utf-8", string.Empty);
 
-                        XmlElement root1 = doc.CreateElement("configuration");
-                        doc.AppendChild(root1);
+                        XmlElement rootElement = doc.CreateElement("configuration");
+                        doc.AppendChild(rootElement);
 
                         doc.InsertBefore(decl,doc.DocumentElement);
                     }
@@ -164,8 +164,8 @@ namespace Automation.Common.Configuration
                     {
                         XmlDeclaration decl = doc.CreateXmlDeclaration("1.0", "utf-8", string.Empty);
 
-                        XmlElement root1 = doc.CreateElement("configuration");
-                        doc.AppendChild(root1);
+                        XmlElement rootElement = doc.CreateElement("configuration");
+                        doc.AppendChild(rootElement);
 
                         doc.InsertBefore(decl, doc.DocumentElement);
                     }
@@ -438,8 +438,8 @@ namespace Automation.Common.Configuration
                     {
                         XmlDeclaration decl = doc.CreateXmlDeclaration("1.0", "utf-8", string.Empty);
 
-                        XmlElement root1 = doc.CreateElement("configuration");
-                        doc.AppendChild(root1);
+                        XmlElement rootElement = doc.CreateElement("configuration");
+                        doc.AppendChild(rootElement);
 
                         doc.InsertBefore(decl, doc.DocumentElement);
                     }
@@ -489,22 +489,22 @@ namespace Automation.Common.Configuration
                                     }
                                 }
 
-                                XmlNode item1 = doc.CreateElement("item");
-                                item1.InnerText = entry;
-                                entries.PrependChild(item1);
+                                XmlNode item = doc.CreateElement("item");
+                                item.InnerText = entry;
+                                entries.PrependChild(item);
                             }
                             else
                             {
-                                XmlNode item1 = doc.CreateElement("item");
-                                item1.InnerText = entry;
-                                entries.PrependChild(item1);
+                                XmlNode item = doc.CreateElement("item");
+                                item.InnerText = entry;
+                                entries.PrependChild(item);
                             }
                         }
                         else
                         {
-                            XmlNode item1 = doc.CreateElement("item");
-                            item1.InnerText = entry;
-                            entries.AppendChild(item1);
+                            XmlNode item = doc.CreateElement("item");
+                            item.InnerText = entry;
+                            entries.AppendChild(item);
                         }
                     }
 
